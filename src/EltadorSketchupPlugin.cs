@@ -163,6 +163,13 @@ namespace Eltador.Sketchup.Plugin
                 TaskContinuationOptions.NotOnRanToCompletion);
         }
 
+        private void InitializeRuby(ILoggerFactory loggerFactory, IServiceCollection services)
+        {
+            var rubyApi = new DynamicMarshalBuilder(nameof(Ruby.IRubyApi), loggerFactory.CreateLogger<Ruby.IRubyApi>())
+                    .Load<Ruby.IRubyApi>(GetRubyDllName());
+            services.AddSingleton(rubyApi);
+        }
+
         private void InitializeNative(ILoggerFactory loggerFactory)
         {
             string dllName = GetNativeDllName();

@@ -74,7 +74,7 @@ public class SketchupRenderingSession : ICadRenderingSession,
         IModifiableWorldTree world,
         IModifiableMaterialsCollection materials,
         SketchupGeometryParser geometryParser,
-        SketchupMaterialParser materialParser,
+        ISketchupMaterialParser materialParser,
         ISketchupViewParser viewParser,
         ISketchupShadowInfoParser shadowInfoParser,
         SketchupTransactionExecutor transactionExecutor,
@@ -1248,4 +1248,37 @@ public class SketchupRenderingSession : ICadRenderingSession,
     }
 
     #endregion Private Methods
+
+    /// <summary>
+    /// Starts the session on the document: the rendering state is running with this session, its
+    /// live viewport and the document, and the document's model is exported in full. Where SketchUp
+    /// sends no viewport resolution events, the resolution is polled.
+    /// </summary>
+    public void Initialize(SketchupDocument document)
+    {
+        _currentRenderingStateProvider.CurrentState = _currentRenderingStateProvider.CurrentState with
+        {
+            IsRunning = true,
+            LiveViewport = _liveViewport.Viewport,
+            Session = this,
+            RenderedDocument = document
+        };
+
+        SwitchToModel(document);
+
+        if (!_areViewportResolutionEventsWorking)
+        {
+            _ = PollResolutionAsync();
+        }
+    }
+
+    /// <summary>
+    /// Closes the session. It runs from the live sync token's cancellation callback, on any thread,
+    /// so Close is passed to the host thread.
+    /// </summary>
+    public void Dispose()
+    {
+        _dispatcher.InvokeAsync(Close, DispatchSource.Ui)
+            .ContinueWith(task => _logger.LogException(task.Exception!), TaskContinuationOptions.OnlyOnFaulted);
+    }
 }

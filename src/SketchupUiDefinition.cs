@@ -296,6 +296,7 @@ namespace Eltador.Sketchup.Plugin
 			uiCommand.CheckAvailability += (sender, args) =>
 			{
 				args.IsChecked = command.IsChecked;
+				args.IsEnabled = !_hasCrashed;
 			};
 
 			return uiCommand;
@@ -323,6 +324,17 @@ namespace Eltador.Sketchup.Plugin
 			public Func<Task> ExecuteAction { get; init; }
 			public Func<bool> IsCheckedFunc { get; init; } = () => false;
 			public bool IsChecked => IsCheckedFunc();
+		}
+
+		/// <summary>
+		/// Called when the renderer crashed: the crash message is shown on the host thread, and from
+		/// then on the commands show as disabled.
+		/// </summary>
+		public void DisableToolbarAfterCrash()
+		{
+			_logger.LogError(Constants.Sketchup.BrandName + " process crashed, toolbar disabled");
+			_hasCrashed = true;
+			_dispatcher.InvokeAsync(ShowProcessCrashedMessageBox);
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using Eltador.Cad.CustomObjects;
 using Eltador.ExtensionMethods;
-using Eltador.Sketchup.Plugin.Commands.EditObject;
 using Eltador.Sketchup.Plugin.CustomObjects;
 using Eltador.Sketchup.Plugin.Tools.ToolActions;
 using Eltador.Sketchup.SketchupApi.Sketchup;

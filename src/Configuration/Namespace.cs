@@ -1,0 +1,2 @@
+// Empty on purpose: SketchupEmbeddedDataObjects.cs imports this namespace, and no type of the plugin lives in it.
+namespace Eltador.Sketchup.Plugin.Configuration { }

@@ -1,0 +1,30 @@
+using System;
+
+namespace Eltador.Sketchup.Plugin;
+
+/// <summary>
+/// Holds the one rendering state of the plugin. Setting a state that differs from the current one
+/// raises CurrentStateChanged with both.
+/// </summary>
+public class CurrentRenderingStateProvider
+{
+    private RenderingState _currentState = new();
+
+    public event EventHandler<RenderingStateChangedEventArgs>? CurrentStateChanged;
+
+    public RenderingState CurrentState
+    {
+        get => _currentState;
+        set
+        {
+            var oldState = _currentState;
+            if (oldState == value)
+            {
+                return;
+            }
+
+            _currentState = value;
+            CurrentStateChanged?.Invoke(this, new RenderingStateChangedEventArgs(oldState, value));
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using Eltador.Cad.CustomObjects;
+using Eltador.Localization;
+using Eltador.Sketchup.SketchupApi.Sketchup;
+
+namespace Eltador.Sketchup.Plugin.Observers;
+
+public partial class ExternalDocumentFileObserver
+{
+    /// <summary>
+    /// Called on the watcher's thread when the linked file changed: on the host thread, the proxy
+    /// definition is rebuilt for the file's new bounds in one undo step; the rendering session sees
+    /// that change like any other.
+    /// </summary>
+    private void UpdateProxyComponent(IComponentDefinition proxyComponentDefinition, FileSystemEventArgs args)
+    {
+        _logger.LogDebug($"'{args.ChangeType}' Event for watched file: {args.FullPath}");
+        _dispatcher.InvokeAsync(() =>
+        {
+            if (proxyComponentDefinition.IsDeleted)
+            {
+                return;
+            }
+
+            var model = proxyComponentDefinition.Model;
+            var document = new ExternalDocument { Filepath = args.FullPath };
+            model.RunOperation(SketchUp.Objects_ExternalDocument_EditUndoStep_Name,
+                () => _customObjectSerializer.RewriteExternalDocumentDefinition(proxyComponentDefinition, document));
+
+            // Loading the file in the background can take the front from the model on macOS.
+            if (OperatingSystem.IsMacOS() && !string.IsNullOrWhiteSpace(model.Path))
+            {
+                ActivateDocument(model.Path);
+            }
+        }).ContinueWith(task => _logger.LogException(task.Exception!), TaskContinuationOptions.OnlyOnFaulted);
+    }
+}

@@ -1,0 +1,6 @@
+// Stand-in for the maker's execution library: access to processes. No member of it is used.
+namespace Eltador.Execution;
+
+public interface IProcessProvider
+{
+}
