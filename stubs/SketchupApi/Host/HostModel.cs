@@ -39,7 +39,7 @@ public partial class HostModel : IModel
 
     public bool IsValid { get; internal set; } = true;
 
-    public string Path { get; } = "";
+    public string Path { get; private set; } = "";
 
     public string Title => Path == "" ? "Untitled" : System.IO.Path.GetFileNameWithoutExtension(Path);
 
@@ -192,6 +192,15 @@ public partial class HostModel : IModel
         apply();
         if (_operation is not null && !IsReplaying)
             _operation.Add((revert, apply));
+    }
+
+    /// <summary>Host side: File > Save As. The model takes the new path and title.</summary>
+    public void SaveAs(string path)
+    {
+        _modelObservers.Notify(o => o.OnPreSaveModel(this));
+        HostModelFile.WriteModel(this, path);
+        Path = System.IO.Path.GetFullPath(path);
+        _modelObservers.Notify(o => o.OnPostSaveModel(this));
     }
 
     public IComponentDefinition CreateDefinition(string name) => AddDefinition(name);

@@ -122,21 +122,27 @@ public static class HostModelFile
 
     /// <summary>Writes the definition as a model file: its entities at the top level, with the definitions, materials and
     /// layers they use.</summary>
-    public static void WriteDefinition(HostComponentDefinition definition, string path)
+    public static void WriteDefinition(HostComponentDefinition definition, string path) =>
+        Write(definition.Entities, definition.Model, WriteAttributes(definition), path);
+
+    /// <summary>Writes the model's entities, with the definitions, materials and layers they use.</summary>
+    public static void WriteModel(HostModel model, string path) => Write(model.HostEntities, model, null, path);
+
+    private static void Write(HostEntities source, HostModel model, JsonObject? attributes, string path)
     {
         var definitions = new Dictionary<HostComponentDefinition, JsonObject>();
         var materials = new HashSet<HostMaterial>();
         var layers = new HashSet<HostLayer>();
-        var entities = WriteEntities(definition.Entities, definitions, materials, layers);
+        var entities = WriteEntities(source, definitions, materials, layers);
         var root = new JsonObject
         {
             ["materials"] = new JsonArray(materials.Select(WriteMaterial).ToArray<JsonNode?>()),
-            ["layers"] = new JsonArray(layers.Where(l => l != definition.Model.HostLayers.Layer0)
+            ["layers"] = new JsonArray(layers.Where(l => l != model.HostLayers.Layer0)
                 .Select(l => (JsonNode?)new JsonObject { ["name"] = l.Name, ["visible"] = l.IsVisible }).ToArray()),
             ["definitions"] = new JsonArray(definitions.Values.ToArray<JsonNode?>()),
             ["entities"] = entities
         };
-        if (WriteAttributes(definition) is { } attributes)
+        if (attributes != null)
             root["attributes"] = attributes;
         File.WriteAllText(path, root.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
     }

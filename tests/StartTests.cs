@@ -1,0 +1,47 @@
+using Eltador.Bootstrapping;
+using Eltador.Cad;
+using Eltador.Cad.Documents;
+
+namespace Eltador.Sketchup.Plugin.Tests;
+
+public class StartTests
+{
+    private const string Empty = """{ "entities": [] }""";
+
+    [Fact]
+    public void ContainerBuildsEveryService()
+    {
+        var harness = new PluginHarness();
+
+        var cad = harness.Container.Resolve<ICad>();
+
+        Assert.Same(cad, harness.Cad);
+        Assert.Same(harness.Container.Resolve<SketchupCustomObjects>(), harness.Container.Resolve<ISketchupCustomObjectToolConnector>());
+    }
+
+    [Fact]
+    public void ModelsOpenAsDocumentsAndQuitClosesThem()
+    {
+        var harness = new PluginHarness();
+        var documents = harness.Cad.Documents;
+        var events = new List<string>();
+        documents.DocumentOpened += (s, e) => events.Add("opened " + e.Document.Name);
+        documents.DocumentClosed += (s, e) => events.Add("closed " + e.Document.Name);
+        documents.ActiveDocumentChanged += (s, e) => events.Add("active " + e.ActiveDocument?.Name);
+        documents.DocumentRenamed += (s, e) => events.Add("renamed " + e.Document.Name);
+
+        var first = harness.Open(Empty, "first");
+        first.SaveAs(Path.Combine(Path.GetDirectoryName(first.Path)!, "renamed.json"));
+        harness.Settle();
+        harness.Open(Empty, "second");
+        harness.Host.Quit();
+        harness.Settle();
+
+        Assert.Equal(new[]
+        {
+            "opened first", "active first", "renamed renamed",
+            "closed renamed", "opened second", "active second",
+            "active ", "closed second",
+        }, events);
+    }
+}
