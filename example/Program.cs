@@ -20,15 +20,16 @@ unsafe
 Console.WriteLine($"[sketchup] InitializePlugin returned {result}");
 host.PrintUi();
 
-if (args.Length > 0)
+// The model file is optional: a first argument that names no file is already a command.
+bool hasModel = args.Length > 0 && File.Exists(args[0]);
+if (hasModel)
 {
     host.OpenFile(args[0]);
     Settle();
 }
 
-foreach (var title in args.Skip(1))
+foreach (var title in args.Skip(hasModel ? 1 : 0))
 {
-    Console.WriteLine($"[sketchup] click '{title}'");
     host.ClickCommand(title);
     Settle();
 }

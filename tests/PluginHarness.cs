@@ -46,7 +46,9 @@ public sealed class PluginHarness
         Container.Resolve<ExternalDocumentFileObservers>();
         Container.Resolve<AppObserver>().SketchupQuit += (sender, args) => Container.Dispose();
         Renderer = Container.Resolve<RemoteCadConsumer>();
-        Renderer.StartupAsync(Container.Resolve<ICad>()).GetAwaiter().GetResult();
+        Renderer.StartupAsync(Container.Resolve<ICad>()).GetAwaiter().GetResult().ContinueWith(
+            task => Container.Resolve<SketchupUiDefinition>().DisableToolbarAfterCrash(),
+            TaskContinuationOptions.NotOnRanToCompletion);
         Container.Resolve<SketchupUiDefinition>().CreateToolbar();
     }
 

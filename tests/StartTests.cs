@@ -44,4 +44,16 @@ public class StartTests
             "active ", "closed second",
         }, events);
     }
+
+    [Fact]
+    public void RendererCrashShowsTheMessageAndDisablesTheCommands()
+    {
+        var harness = new PluginHarness();
+
+        harness.Renderer.Crash();
+        harness.Host.PumpUntil(() => harness.Host.MessageBoxes.Count > 0, TimeSpan.FromSeconds(5));
+
+        Assert.Contains(Localization.Feedback.StartupError_Feedback_Title, Assert.Single(harness.Host.MessageBoxes));
+        Assert.False(harness.Host.ClickCommand(Localization.Commands.Start_Title));
+    }
 }
