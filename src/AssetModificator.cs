@@ -50,7 +50,8 @@ public class AssetModificator
             definition = _assetManager.CreateAssetComponentDefinition(model, operation.Asset);
         }
 
-        var instance = model.CreateInstance(definition, _assetManager.GetTransformation(operation.Transformation));
+        // The definition holds the asset's points in inches: the world transformation takes them back to the asset's space.
+        var instance = model.CreateInstance(definition, _assetManager.GetTransformation(operation.Transformation) * SketchupGeometryParser.WorldTransformation);
         _parametricOptionsSerializer.WriteTo(instance, operation.ParametricOptions);
         return new AssetOperationResult { NativeObjectId = instance.Id.Value.ToString() };
     }

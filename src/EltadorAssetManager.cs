@@ -57,7 +57,7 @@ namespace Eltador.Sketchup.Plugin
             //transformation from model space to world space will be equal to just the 
             //transformation provided by Eltador. In practice, this fixes rotations for Sketchup 7 and 8, 
             //which return non-identity model-space-to-world-space tformations for newly placed assets.
-            return baseTransformation * SketchupGeometryParser.WorldTransformationInverse;
+            return SketchupGeometryParser.WorldTransformationInverse * baseTransformation;
         }
 
         /// <summary>

@@ -105,7 +105,15 @@ namespace Eltador.Sketchup.Plugin
 
                   if (nativeMaterial == null)
                   {
-                     nativeMaterial = model.Materials.Add(name);
+                     try
+                     {
+                        _suppressSelectionEvent = true;
+                        nativeMaterial = model.Materials.Add(name);
+                     }
+                     finally
+                     {
+                        _suppressSelectionEvent = false;
+                     }
                      result = MaterialImportResult.Added;
 
                      // Apply before creating CadMaterial, because the handiness is stored with the color

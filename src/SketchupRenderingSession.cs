@@ -865,6 +865,11 @@ public class SketchupRenderingSession : ICadRenderingSession,
     {
         // While the model is going to be replaced, no pending changes should exist.
         _materialIds.Clear();
+        foreach (var material in document.Model.Materials.GetAllMaterials())
+        {
+            _materialIds[material] = material.Id;
+        }
+
         // Changes collected against the previous model would refer to entities that are not in the
         // new world.
         _transactionChanges = null;

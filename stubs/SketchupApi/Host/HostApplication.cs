@@ -22,7 +22,7 @@ public partial class HostApplication
     {
         Version = version;
         var parts = version.Split('.').Select(long.Parse).Concat([0L, 0L]).ToArray();
-        VersionNumber = parts[0] * 100_000_000 + parts[1] * 1_000_000 + parts[2];
+        VersionNumber = parts[0] * 100_000_000 + parts[1] * 10_000_000 + parts[2];
         HostThread = Thread.CurrentThread;
     }
 
@@ -37,7 +37,7 @@ public partial class HostApplication
     /// <summary>"major.minor.build", e.g. "25.0.0".</summary>
     public string Version { get; }
 
-    /// <summary>major * 10^8 + minor * 10^6 + build, as SketchUp packs it: 25.0.0 is 25_00_00_0000.</summary>
+    /// <summary>major * 10^8 + minor * 10^7 + build, as SketchUp packs it: 19.2.0 is 19_20_00_0000.</summary>
     public long VersionNumber { get; }
 
     public IReadOnlyList<HostModel> Models => _models;

@@ -17,7 +17,7 @@ public class HostPage : IPage
 
     IModel IPage.Model => Model;
 
-    public string Name { get; }
+    public string Name { get; internal set; }
 
     public double TransitionTime { get; set; }
 

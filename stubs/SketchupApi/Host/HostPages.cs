@@ -39,6 +39,16 @@ public class HostPages : IPages
         return page;
     }
 
+    /// <summary>Host side (undoable): renames the page as the Scenes panel does; sends OnContentsModified.</summary>
+    public void Rename(HostPage page, string name)
+    {
+        var old = page.Name;
+        _model.Change(() => SetName(page, name), () => SetName(page, old));
+    }
+
+    /// <summary>Host side (undoable): deletes the page; sends OnElementRemoved (OnElementAdded on undo).</summary>
+    public void Remove(HostPage page) => _model.Change(() => Detach(page), () => Attach(page));
+
     public void AddObserver(IPagesObserver observer) => _observers.Add(observer);
 
     internal void Load(HostPage page) => _pages.Add(page);
@@ -73,6 +83,12 @@ public class HostPages : IPages
         var animated = _model.HostOptions.PageOptions.ShowTransition && page.TransitionTime > 0;
         foreach (var percentDone in animated ? new[] { 0, 0.25, 0.5, 0.75, 1.0 } : [1.0])
             HostApplication.Running?.NotifyFrameChange(page, percentDone);
+    }
+
+    private void SetName(HostPage page, string name)
+    {
+        page.Name = name;
+        _observers.Notify(o => o.OnContentsModified(this));
     }
 
     private void Attach(HostPage page)

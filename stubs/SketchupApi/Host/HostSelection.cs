@@ -41,7 +41,8 @@ public class HostSelection : ISelection
         _observers.Notify(o => o.OnSelectionCleared(this));
     }
 
-    public IEnumerator<IEntity> GetEnumerator() => _entities.ToList().GetEnumerator();
+    /// <summary>Erased entities leave the selection, as in SketchUp.</summary>
+    public IEnumerator<IEntity> GetEnumerator() => _entities.Where(e => !e.IsDeleted).ToList().GetEnumerator();
 
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 }
