@@ -115,7 +115,7 @@ public partial class HostApplication
     }
 
     /// <summary>File > Open: reads the model file and makes it the active model (OnOpenModel, then OnActivateModel).
-    /// A model already open from the path is only activated. Other models stay open.</summary>
+    /// A model already open from the path is only activated. Outside macOS SketchUp holds one model: the open one closes.</summary>
     public HostModel OpenFile(string path)
     {
         var fullPath = Path.GetFullPath(path);
@@ -126,6 +126,7 @@ public partial class HostApplication
         }
 
         var model = new HostModel(fullPath);
+        CloseOthers();
         _models.Add(model);
         Console.WriteLine($"[sketchup] opened {fullPath}");
         ActiveModel = model;
@@ -138,6 +139,7 @@ public partial class HostApplication
     public HostModel NewModel()
     {
         var model = new HostModel();
+        CloseOthers();
         _models.Add(model);
         ActiveModel = model;
         _appObservers.Notify(o => o.OnNewModel(model));
@@ -160,6 +162,12 @@ public partial class HostApplication
         Console.WriteLine($"[sketchup] closed {model.Title}");
         if (ActiveModel == model)
             ActiveModel = _models.LastOrDefault();
+    }
+
+    private void CloseOthers()
+    {
+        if (!OperatingSystem.IsMacOS())
+            _models.ToList().ForEach(CloseModel);
     }
 
     /// <summary>File > Exit: sends OnQuit to the app observers.</summary>
