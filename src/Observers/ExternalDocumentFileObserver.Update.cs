@@ -19,7 +19,8 @@ public partial class ExternalDocumentFileObserver
         _logger.LogDebug($"'{args.ChangeType}' Event for watched file: {args.FullPath}");
         _dispatcher.InvokeAsync(() =>
         {
-            if (proxyComponentDefinition.IsDeleted)
+            // A closed document's watchers may still report; its model is no longer valid.
+            if (proxyComponentDefinition.IsDeleted || !proxyComponentDefinition.Model.IsValid)
             {
                 return;
             }
