@@ -137,4 +137,18 @@ public class CustomObjectsTests
         harness.Host.LeftClick(x, y);
         harness.Settle();
     }
+
+    [Fact]
+    public void EscapeDuringPlacementCreatesNothing()
+    {
+        var harness = new PluginHarness();
+        var model = harness.Open(Room);
+
+        harness.Call(() => harness.Cad.CustomObjects.PlaceNewObjectAsync(new SpotLight { LuminousIntensity = 100, BeamAngle = 0.8 }));
+        Click(harness, model, new dvec3(0, 200, 150));
+        harness.Host.Cancel();
+
+        Assert.Null(model.ActiveTool);
+        Assert.Empty(model.Entities.OfType<IComponentInstance>());
+    }
 }

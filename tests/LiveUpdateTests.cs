@@ -173,4 +173,31 @@ public class LiveUpdateTests
         Assert.Equal(["SetAreLiveUpdatesRequested: False"], paused);
         Assert.Equal(["SetSectionPlane: normal (0, 1, -0), d -2.032", "SetAreLiveUpdatesRequested: True"], resumed);
     }
+
+    [Fact]
+    public void HidingALayerAndEditingInsideAGroupReachTheWorld()
+    {
+        var harness = new PluginHarness();
+        var model = harness.Open("""
+            {
+              "layers": [{ "name": "Trees" }],
+              "entities": [{ "type": "group", "layer": "Trees", "transformation": [1,0,0,0, 0,1,0,0, 0,0,1,0, 200,0,0,1],
+                             "entities": [{ "type": "face", "points": [[0, 0, 0], [10, 0, 0], [10, 10, 0]] }] }]
+            }
+            """);
+        harness.StartLiveSync();
+        var group = model.HostEntities.Items.OfType<HostGroup>().Single();
+
+        model.Operation("Hide", () => model.HostLayers.Items.Single(l => l.Name == "Trees").SetVisible(false));
+        harness.Settle();
+        Assert.True(Root(harness).SubInstances.Single(i => i.Id == new ExportId(group.Id)).IsHidden);
+
+        model.OpenForEdit(group);
+        model.Operation("Add", () => group.Definition.Entities.AddFace(Triangle));
+        harness.Settle();
+
+        var inGroup = Root(harness).SubInstances.Single(i => i.Id == new ExportId(group.Id)).Definition.Faces;
+        Assert.Equal(2, inGroup.Length);
+        Assert.Equal((0f, 0f, 50f), (inGroup[1].Points[0].x, inGroup[1].Points[0].y, inGroup[1].Points[0].z));
+    }
 }

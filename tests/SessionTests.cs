@@ -1,7 +1,9 @@
 using Eltador.Bootstrapping;
+using Eltador.Cad.ExportedWorld;
 using Eltador.Cad.Materials;
 using Eltador.Cad.RenderingSync;
 using Eltador.WorldExport;
+using GlmSharp;
 
 namespace Eltador.Sketchup.Plugin.Tests;
 
@@ -131,5 +133,20 @@ public class SessionTests
             model.HostView.SetViewportSize(800, 600);
             harness.Settle();
         }));
+    }
+
+    [Fact]
+    public void RenderInstancesRebuildTheSkatterContainer()
+    {
+        var harness = new PluginHarness();
+        var model = harness.Open(Scenes);
+        harness.StartLiveSync();
+        var tree = model.HostDefinitions.Single(d => d.Name == "Tree");
+
+        harness.Host.NotifyRenderInstancesUpdated(model, "Skatter", tree, [dmat4.Identity, dmat4.Translate(new dvec3(50, 0, 0))]);
+        harness.Settle();
+
+        var root = harness.Container.Resolve<IModifiableWorldTree>().RootInstance.Definition;
+        Assert.Equal(2, root.SubInstances.Single(i => i.Id == ExportId.SpecialSkatterContainer).Definition.SubInstances.Length);
     }
 }

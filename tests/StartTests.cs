@@ -33,15 +33,18 @@ public class StartTests
         var first = harness.Open(Empty, "first");
         first.SaveAs(Path.Combine(Path.GetDirectoryName(first.Path)!, "renamed.json"));
         harness.Settle();
-        harness.Open(Empty, "second");
+        harness.Host.NewModel();
+        harness.Settle();
+        harness.Open(Empty, "third");
         harness.Host.Quit();
         harness.Settle();
 
         Assert.Equal(new[]
         {
             "opened first", "active first", "renamed renamed",
-            "closed renamed", "opened second", "active second",
-            "active ", "closed second",
+            "closed renamed", "opened Untitled", "active Untitled",
+            "closed Untitled", "opened third", "active third",
+            "active ", "closed third",
         }, events);
     }
 

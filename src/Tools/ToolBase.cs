@@ -79,13 +79,6 @@ namespace Eltador.Sketchup.Plugin.Tools
             AfterActionInput(action, view);
         }
 
-        /// <summary>
-        /// Keys other than Esc, which the host sends as <see cref="OnCancel"/>, mean nothing to the actions.
-        /// </summary>
-        public void OnKeyDown(int key, int repeat, int flags, IView view)
-        {
-        }
-
         public void OnCancel(int reason, IView view)
         {
             if (_activeAction is { } action)

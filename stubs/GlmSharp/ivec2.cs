@@ -1,7 +1,7 @@
 // Stand-in for GlmSharp's ivec2: a 2-component int vector with value equality.
 namespace GlmSharp;
 
-public struct ivec2 : IEquatable<ivec2>
+public struct ivec2
 {
     public int x, y;
 

@@ -1,6 +1,5 @@
 // Stand-in for the maker's bootstrapping library: resolving over Microsoft.Extensions.DependencyInjection.
 using System.Reflection;
-using Microsoft.Extensions.DependencyInjection;
 
 namespace Eltador.Bootstrapping;
 

@@ -7,7 +7,7 @@ public interface IFileSystemWatcher : IDisposable
 
     string Filter { get; }
 
-    NotifyFilters NotifyFilter { get; set; }
+    NotifyFilters NotifyFilter { set; }
 
     event FileSystemEventHandler Changed;
 

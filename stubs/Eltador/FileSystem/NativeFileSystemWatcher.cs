@@ -16,7 +16,6 @@ public sealed class NativeFileSystemWatcher : IFileSystemWatcher
 
     public NotifyFilters NotifyFilter
     {
-        get => _watcher.NotifyFilter;
         set => _watcher.NotifyFilter = value;
     }
 

@@ -90,8 +90,6 @@ public partial class HostApplication
         LeftButtonUp(x, y);
     }
 
-    public void KeyDown(int key) => SendToTool((tool, view) => tool.OnKeyDown(key, 1, 0, view));
-
     /// <summary>Presses Esc: the active tool gets OnCancel with reason 0.</summary>
     public void Cancel() => SendToTool((tool, view) => tool.OnCancel(0, view));
 

@@ -40,11 +40,9 @@ public partial class HostApplication
     /// <summary>major * 10^8 + minor * 10^7 + build, as SketchUp packs it: 19.2.0 is 19_20_00_0000.</summary>
     public long VersionNumber { get; }
 
-    public IReadOnlyList<HostModel> Models => _models;
 
     public HostModel? ActiveModel { get; private set; }
 
-    public IReadOnlyDictionary<string, HostExtension> Extensions => _extensions;
 
     /// <summary>Starts the application on the calling thread, which becomes the host thread.</summary>
     public static HostApplication Start(string version = "25.0.0") => s_current = new HostApplication(version);
@@ -70,7 +68,7 @@ public partial class HostApplication
     public HostExtension RegisterExtension(string name)
     {
         if (!_extensions.TryGetValue(name, out var extension))
-            _extensions[name] = extension = new HostExtension(name);
+            _extensions[name] = extension = new HostExtension();
         return extension;
     }
 

@@ -34,11 +34,6 @@ public class HostAttributeDictionaries : HostEntity, IAttributeDictionaries
         return dictionary;
     }
 
-    /// <summary>Host side (undoable): deletes the dictionary.</summary>
-    public void Delete(HostAttributeDictionary dictionary) =>
-        Model.Change(() => { _dictionaries.Remove(dictionary); dictionary.IsDeleted = true; dictionary.EntityObservers.Notify(o => o.OnEraseEntity(dictionary)); NotifyModified(); },
-            () => { dictionary.IsDeleted = false; _dictionaries.Add(dictionary); NotifyModified(); });
-
     /// <summary>Adds a dictionary without undo or callbacks (model file loading).</summary>
     internal HostAttributeDictionary Load(string name)
     {

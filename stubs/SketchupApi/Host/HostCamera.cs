@@ -20,11 +20,11 @@ public class HostCamera : ICamera
     /// <summary>Host side: raised after any change.</summary>
     public event Action? Changed;
 
-    public dvec3 Eye { get => _eye; set => Update(() => _eye = value); }
+    public dvec3 Eye { get => _eye; }
 
-    public dvec3 Target { get => _target; set => Update(() => _target = value); }
+    public dvec3 Target { get => _target; }
 
-    public dvec3 Up { get => _up; set => Update(() => _up = value); }
+    public dvec3 Up { get => _up; }
 
     public dvec3 Direction => (Target - Eye) / (Target - Eye).Length;
 

@@ -6,10 +6,9 @@ namespace Eltador.Sketchup.SketchupApi.Host;
 
 public class HostComponentDefinition : HostDrawingElement, IComponentDefinition
 {
-    public HostComponentDefinition(HostModel model, string name, bool isGroup = false) : base(model)
+    public HostComponentDefinition(HostModel model, string name) : base(model)
     {
         Name = name;
-        IsGroup = isGroup;
         Entities = new HostEntities(model, this);
     }
 
@@ -19,7 +18,6 @@ public class HostComponentDefinition : HostDrawingElement, IComponentDefinition
 
     public string Path { get; internal set; } = "";
 
-    public bool IsGroup { get; }
 
     public HostBehavior Behavior { get; } = new();
 

@@ -37,9 +37,6 @@ public abstract class HostDrawingElement : HostEntity, IDrawingElement
     /// <summary>Host side (undoable): paints the element.</summary>
     public void SetMaterial(HostMaterial? material) => Change(Material, material, v => Material = v);
 
-    /// <summary>Host side (undoable): moves the element to a layer.</summary>
-    public void SetLayer(HostLayer layer) => Change(Layer, layer, v => Layer = v);
-
     /// <summary>Host side (undoable): erases the element from its collection.</summary>
     public void Erase() => Container?.Erase(this);
 

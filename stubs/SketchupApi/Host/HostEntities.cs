@@ -42,12 +42,6 @@ public class HostEntities : IEntities
     public HostComponentInstance AddInstance(HostComponentDefinition definition, dmat4 transformation, HostMaterial? material = null) =>
         Add(new HostComponentInstance(Model, definition, transformation), material);
 
-    /// <summary>Host side (undoable): adds an empty group; fill its Definition.Entities.</summary>
-    public HostGroup AddGroup(dmat4 transformation) =>
-        Add(new HostGroup(Model, Model.AddDefinition("Group", true), transformation));
-
-    public HostSectionPlane AddSectionPlane(dvec3 point, dvec3 normal) => Add(new HostSectionPlane(Model, point, normal));
-
     /// <summary>Adds the element as one undoable change.</summary>
     public T Add<T>(T element, HostMaterial? material = null) where T : HostDrawingElement
     {

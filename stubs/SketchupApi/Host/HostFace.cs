@@ -36,9 +36,6 @@ public class HostFace : HostDrawingElement, IFace
 
     public override Tuple<dvec3, dvec3> Bounds => BoxOf(Vertices);
 
-    /// <summary>Host side (undoable): paints the back side.</summary>
-    public void SetBackMaterial(HostMaterial? material) => Change(BackMaterial, material, v => BackMaterial = v);
-
     internal void LoadBackMaterial(HostMaterial? material) => BackMaterial = material;
 
     /// <summary>Ear clipping of the outer loop; points in model coordinates when the face is in the open group or instance.</summary>

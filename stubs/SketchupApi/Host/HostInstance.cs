@@ -15,9 +15,6 @@ public abstract class HostInstance : HostDrawingElement
 
     public HostComponentDefinition Definition { get; }
 
-    /// <summary>Definition to parent coordinates, column-major.</summary>
-    public dmat4 LocalTransformation => _transformation;
-
     /// <summary>As SketchUp reports it: to model coordinates when the instance is in the open group or instance, else
     /// to the parent's. Setting it is one undoable change.</summary>
     public dmat4 Transformation

@@ -27,16 +27,6 @@ public class HostLayers : ILayers
 
     public IEnumerable<ILayer> GetAllLayers() => _layers;
 
-    /// <summary>Host side (undoable): adds a layer; sends OnLayerAdded (OnLayerRemoved on undo).</summary>
-    public HostLayer Add(string name)
-    {
-        var layer = new HostLayer(_model, name);
-        _model.Change(
-            () => { layer.IsDeleted = false; _layers.Add(layer); _observers.Notify(o => o.OnLayerAdded(this, layer)); },
-            () => { _layers.Remove(layer); layer.IsDeleted = true; _observers.Notify(o => o.OnLayerRemoved(this)); });
-        return layer;
-    }
-
     public void AddObserver(ILayersObserver observer) => _observers.Add(observer);
 
     public void RemoveObserver(ILayersObserver observer) => _observers.Remove(observer);

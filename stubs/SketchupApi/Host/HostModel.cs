@@ -206,12 +206,12 @@ public partial class HostModel : IModel
     public IComponentDefinition CreateDefinition(string name) => AddDefinition(name);
 
     /// <summary>Host side (undoable): adds a definition with a unique name; sends OnComponentAdded (OnComponentRemoved on undo).</summary>
-    public HostComponentDefinition AddDefinition(string name, bool isGroup = false)
+    public HostComponentDefinition AddDefinition(string name)
     {
         var unique = name;
         for (var i = 1; _definitions.Any(d => d.Name == unique); i++)
             unique = $"{name}#{i}";
-        var definition = new HostComponentDefinition(this, unique, isGroup);
+        var definition = new HostComponentDefinition(this, unique);
         Change(() =>
         {
             definition.IsDeleted = false;

@@ -170,7 +170,7 @@ public static class HostModelFile
                     element = new HostComponentInstance(model, definition, Matrix(node["transformation"]));
                     break;
                 case "group":
-                    var groupDefinition = new HostComponentDefinition(model, $"Group#{model.HostDefinitions.Count}", true);
+                    var groupDefinition = new HostComponentDefinition(model, $"Group#{model.HostDefinitions.Count}");
                     model.LoadDefinition(groupDefinition);
                     ReadEntities(model, groupDefinition.Entities, node["entities"]);
                     element = new HostGroup(model, groupDefinition, Matrix(node["transformation"]));

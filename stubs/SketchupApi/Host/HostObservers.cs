@@ -6,8 +6,6 @@ public class HostObservers<T> where T : class
 {
     private readonly List<T> _items = new();
 
-    public int Count => _items.Count;
-
     /// <summary>Adds the observer at the end; one already attached stays where it is.</summary>
     public bool Add(T observer)
     {

@@ -33,7 +33,7 @@ public class HostPage : IPage
 
     IShadowInfo IPage.ShadowInfo => ShadowInfo;
 
-    public bool UseHiddenLayers { get; set; } = true;
+    public bool UseHiddenLayers { get; } = true;
 
     public List<HostLayer> HiddenLayerList { get; } = new();
 
@@ -43,9 +43,9 @@ public class HostPage : IPage
 
     public ILayerFolder[] HiddenLayerFolders => HiddenLayerFolderList.ToArray<ILayerFolder>();
 
-    public bool UseHiddenGeometry { get; set; } = true;
+    public bool UseHiddenGeometry { get; } = true;
 
-    public bool UseHiddenObjects { get; set; } = true;
+    public bool UseHiddenObjects { get; } = true;
 
     public List<HostDrawingElement> HiddenEntityList { get; } = new();
 

@@ -17,8 +17,6 @@ public class HostPages : IPages
 
     public IModel Parent => _model;
 
-    public IReadOnlyList<HostPage> Items => _pages;
-
     /// <summary>Host side: the page with the name, or null.</summary>
     public HostPage? this[string name] => _pages.FirstOrDefault(p => p.Name == name);
 

@@ -23,13 +23,5 @@ public class HostSectionPlane : HostDrawingElement, ISectionPlane
     public override Tuple<dvec3, dvec3> Bounds => BoxOf([Point]);
 
     /// <summary>Host side (undoable): activates or deactivates the plane; activating deactivates the others of its collection.</summary>
-    public void SetActive(bool active)
-    {
-        if (active && Container is { } container)
-            foreach (var other in container.Items.OfType<HostSectionPlane>().Where(p => p != this && p.IsActive))
-                other.SetActive(false);
-        Change(IsActive, active, v => IsActive = v);
-    }
-
     internal void LoadActive(bool active) => IsActive = active;
 }

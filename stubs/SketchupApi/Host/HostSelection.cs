@@ -18,29 +18,6 @@ public class HostSelection : ISelection
         _observers.Notify(o => o.OnSelectionBulkChange(this));
     }
 
-    /// <summary>Host side: adds the entity, as a shift-click does.</summary>
-    public void Add(IEntity entity)
-    {
-        if (_entities.Contains(entity))
-            return;
-        _entities.Add(entity);
-        _observers.Notify(o => o.OnSelectionAdded(this, entity));
-    }
-
-    /// <summary>Host side: deselects the entity.</summary>
-    public void Remove(IEntity entity)
-    {
-        if (_entities.Remove(entity))
-            _observers.Notify(o => o.OnSelectionRemoved(this, entity));
-    }
-
-    /// <summary>Host side: selects nothing, as a click into the void does.</summary>
-    public void Clear()
-    {
-        _entities.Clear();
-        _observers.Notify(o => o.OnSelectionCleared(this));
-    }
-
     /// <summary>Erased entities leave the selection, as in SketchUp.</summary>
     public IEnumerator<IEntity> GetEnumerator() => _entities.Where(e => !e.IsDeleted).ToList().GetEnumerator();
 

@@ -32,8 +32,8 @@ public class HostView : IView
 
     public int LineWidth { get; private set; } = 1;
 
-    /// <summary>Host side: how often the view was redrawn.</summary>
-    public int Redraws { get; private set; }
+    /// <summary>Host side: the box the active tool draws into, asked at each redraw to keep it in view.</summary>
+    public Tuple<dvec3, dvec3>? ToolExtents { get; private set; }
 
     /// <summary>Host side: lines and triangles drawn since the last redraw began.</summary>
     public int DrawnPrimitives { get; private set; }
@@ -60,8 +60,8 @@ public class HostView : IView
 
     public void Invalidate()
     {
-        Redraws++;
         DrawnPrimitives = 0;
+        ToolExtents = _model.ActiveTool?.GetExtents();
         _model.ActiveTool?.Draw(this);
     }
 

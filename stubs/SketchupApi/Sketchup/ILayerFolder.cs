@@ -3,8 +3,6 @@ namespace Eltador.Sketchup.SketchupApi.Sketchup;
 
 public interface ILayerFolder : IEntity
 {
-    string Name { get; }
-
     bool IsVisible { get; }
 
     /// <summary>The folder this folder sits in, or null.</summary>

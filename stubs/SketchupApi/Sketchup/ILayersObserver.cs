@@ -3,19 +3,5 @@ namespace Eltador.Sketchup.SketchupApi.Sketchup;
 
 public interface ILayersObserver
 {
-    void OnCurrentLayerChanged(ILayers layers, ILayer layer);
-
-    void OnLayerAdded(ILayers layers, ILayer layer);
-
     void OnLayerChanged(ILayers layers, ILayer layer);
-
-    void OnLayerRemoved(ILayers layers);
-
-    void OnRemoveAllLayers(ILayers layers);
-
-    void OnLayerFolderChanged(ILayers layers, ILayerFolder layerFolder);
-
-    void OnLayerFolderRemoved(ILayers layers);
-
-    void OnParentFolderChanged(ILayers layers, ILayer layer);
 }

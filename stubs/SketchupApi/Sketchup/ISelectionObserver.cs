@@ -3,11 +3,5 @@ namespace Eltador.Sketchup.SketchupApi.Sketchup;
 
 public interface ISelectionObserver
 {
-    void OnSelectionAdded(ISelection selection, IEntity entity);
-
     void OnSelectionBulkChange(ISelection selection);
-
-    void OnSelectionCleared(ISelection selection);
-
-    void OnSelectionRemoved(ISelection selection, IEntity entity);
 }

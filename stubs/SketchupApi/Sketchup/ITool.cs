@@ -15,8 +15,6 @@ public interface ITool
 
     void OnLButtonUp(int flags, int x, int y, IView view);
 
-    void OnKeyDown(int key, int repeat, int flags, IView view);
-
     void OnCancel(int reason, IView view);
 
     void Draw(IView view);

@@ -4,6 +4,5 @@ namespace Eltador.Sketchup.SketchupApi.Sketchup;
 public enum MaterialType
 {
     Solid,
-    Textured,
-    ColorizedTextured
+    Textured
 }

@@ -4,13 +4,6 @@ namespace Eltador.Sketchup.SketchupApi.Sketchup;
 [Flags]
 public enum ScaleMask
 {
-    None = 0,
-    X = 1,
-    Y = 2,
-    Z = 4,
-    XZ = 8,
-    YZ = 16,
-    XY = 32,
     Uniform = 64,
     All = 127
 }
