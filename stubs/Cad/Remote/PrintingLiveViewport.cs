@@ -1,5 +1,4 @@
 // Stand-in for the renderer's remote link: the renderer's live viewport, which prints one line per call it receives.
-using Eltador.Cad.CustomObjects;
 using Eltador.Cad.RenderingSync;
 using Eltador.Cad.Views;
 using static Eltador.Cad.Remote.RendererConsole;

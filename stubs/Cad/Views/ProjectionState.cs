@@ -3,6 +3,4 @@ namespace Eltador.Cad.Views;
 
 public enum ProjectionState
 {
-    Perspective,
-    Orthographic
 }
