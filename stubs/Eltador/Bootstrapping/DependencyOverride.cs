@@ -3,16 +3,9 @@ namespace Eltador.Bootstrapping;
 
 public class DependencyOverride
 {
-    private DependencyOverride(Type type, object? value)
-    {
-        Type = type;
-        Value = value;
-    }
-
-    /// <summary>The static type the value was given as.</summary>
-    public Type Type { get; }
+    private DependencyOverride(object? value) => Value = value;
 
     public object? Value { get; }
 
-    public static DependencyOverride Create<T>(T value) => new(typeof(T), value);
+    public static DependencyOverride Create<T>(T value) => new(value);
 }
