@@ -1,4 +1,3 @@
-using System;
 using Eltador.Cad.Assets;
 using Eltador.Localization;
 using Eltador.Sketchup.Plugin.Export;

@@ -1,5 +1,3 @@
-using System;
-using System.Threading.Tasks;
 using Eltador.Cad.Assets;
 using Eltador.Localization;
 using Eltador.Sketchup.SketchupApi;

@@ -1,5 +1,3 @@
-using System;
-
 namespace Eltador.Sketchup.Plugin;
 
 /// <summary>

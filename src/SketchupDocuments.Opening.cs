@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using Eltador.Cad.Documents;
 using Eltador.Sketchup.SketchupApi.Sketchup;
 

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
 using GlmSharp;
 
 namespace Eltador.Sketchup.Plugin.CustomObjects;

@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using GlmSharp;
 
 namespace Eltador.Sketchup.Plugin.CustomObjects;

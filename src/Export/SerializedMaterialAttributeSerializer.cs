@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
 using Eltador.Sketchup.SketchupApi.Sketchup;
 
 namespace Eltador.Sketchup.Plugin.Export;

@@ -1,4 +1,3 @@
-using System;
 using Eltador.Cad.ExportedWorld;
 using Eltador.UnitConversion;
 

@@ -1,4 +1,3 @@
-using System;
 using Eltador.Cad.Materials;
 using Eltador.Sketchup.SketchupApi.Sketchup;
 using Eltador.UnitConversion;

@@ -1,7 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Threading;
 using Eltador.Cad.ExportedWorld;
 using Eltador.Sketchup.SketchupApi;
 using Eltador.Sketchup.SketchupApi.Sketchup;

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
 using Eltador.Cad.ExportedWorld;
 using Eltador.Sketchup.SketchupApi.Sketchup;
 using Eltador.WorldExport;

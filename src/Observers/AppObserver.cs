@@ -1,4 +1,3 @@
-using System;
 using Eltador.Sketchup.SketchupApi.Sketchup;
 
 namespace Eltador.Sketchup.Plugin.Observers;

@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using System.Threading.Tasks;
 using Eltador.Cad.CustomObjects;
 using Eltador.Localization;
 using Eltador.Sketchup.SketchupApi.Sketchup;

@@ -1,4 +1,3 @@
-using System.Linq;
 using Eltador.Cad;
 using Eltador.Cad.Documents;
 using Eltador.Sketchup.SketchupApi.Sketchup;

@@ -1,4 +1,3 @@
-using System;
 using GlmSharp;
 
 namespace Eltador.Sketchup.Plugin.Tools;

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Eltador.Sketchup.Plugin.Tools.ToolActions;
 using Eltador.Sketchup.SketchupApi.Sketchup;
 using GlmSharp;

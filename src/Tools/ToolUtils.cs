@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using Eltador.Sketchup.SketchupApi.Sketchup;
 using GlmSharp;
 

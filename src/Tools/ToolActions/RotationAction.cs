@@ -1,4 +1,3 @@
-using System;
 using Eltador.Sketchup.SketchupApi.Sketchup;
 using GlmSharp;
 
