@@ -24,6 +24,7 @@ namespace Eltador.Sketchup.Plugin.Tests;
 public sealed class PluginHarness
 {
     public HostApplication Host { get; } = HostApplication.Start();
+    public ServiceCollection Services { get; } = new();
     public ServiceProvider Container { get; }
     public RemoteCadConsumer Renderer { get; }
     public ICad Cad => Renderer.Cad;
@@ -31,7 +32,7 @@ public sealed class PluginHarness
     public PluginHarness()
     {
         Host.RegisterExtension("Eltador For SketchUp");
-        var services = new ServiceCollection();
+        var services = Services;
         services.AddSingleton(new WindowHandles { ProcessMainWindowHandle = IntPtr.Zero });
         var loggerFactory = Log4NetLoggerFactory.CreateDefault(Constants.Sketchup.LogsDirectoryNameAndFilePrefix);
         services.AddSingleton(loggerFactory);

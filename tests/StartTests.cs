@@ -13,9 +13,12 @@ public class StartTests
     {
         var harness = new PluginHarness();
 
-        var cad = harness.Container.Resolve<ICad>();
+        foreach (var service in harness.Services.Select(s => s.ServiceType).Distinct())
+        {
+            Assert.NotNull(harness.Container.GetService(service));
+        }
 
-        Assert.Same(cad, harness.Cad);
+        Assert.Same(harness.Container.Resolve<ICad>(), harness.Cad);
         Assert.Same(harness.Container.Resolve<SketchupCustomObjects>(), harness.Container.Resolve<ISketchupCustomObjectToolConnector>());
     }
 
