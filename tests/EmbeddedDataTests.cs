@@ -35,6 +35,26 @@ public class EmbeddedDataTests
     }
 
     [Fact]
+    public void StoredDataOfEveryStoreLivesInTheSavedFile()
+    {
+        var harness = new PluginHarness();
+        var data = harness.Cad.EmbeddedData;
+        var stores = new[] { data.EltadorViews, data.VisualSettingPresets, data.CollaborationIssues, data.SiteContextConfiguration, data.SiteContextData };
+        var model = harness.Open("""{ "entities": [] }""");
+        foreach (var store in stores)
+            harness.Call(() => store.StoreDataAsync(new DataObject(new(harness.Cad.Documents.ActiveDocument, Stored, "scope"), "kept")));
+        string path = Path.Combine(Path.GetDirectoryName(model.Path)!, "saved.json");
+        model.SaveAs(path);
+
+        harness.Host.NewModel();
+        harness.Host.OpenFile(path);
+        harness.Settle();
+
+        Assert.All(stores.Select(store => Assert.Single(store.GetAllStoredData(harness.Cad.Documents.ActiveDocument))),
+            stored => Assert.Equal("'scope' kept", $"'{stored.Id.Scope}' {stored.Data}"));
+    }
+
+    [Fact]
     public void UndoOfAStoreReportsTheRemoval()
     {
         var harness = new PluginHarness();

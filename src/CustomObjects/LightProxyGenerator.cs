@@ -13,7 +13,7 @@ public static class LightProxyGenerator
     private const int SphereSegments = 16;
 
     /// <summary>
-    /// The proxy length grows with the logarithm of the intensity: 1000 cd gives 18 in, and 100 cd
+    /// The proxy length grows with the logarithm of the intensity: 1000 cd gives 18 in, and 10 cd
     /// or less the minimum of 6 in.
     /// </summary>
     public static double CalculateLengthFromIntensity(double luminousIntensity)

@@ -1,4 +1,4 @@
-// Stand-in for the renderer's CAD interface library: an exported face as triangles (points and normals in renderer meters, 3 indices a triangle).
+// Stand-in for the renderer's CAD interface library: an exported face as triangles (points and normals in SketchUp's inches and axes, which the root instance's transformation converts; 3 indices a triangle).
 using GlmSharp;
 
 namespace Eltador.Cad.ExportedWorld;

@@ -30,6 +30,7 @@
 // index or name. Lengths are inches, Z is up. Attribute values are strings.
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using Eltador.Sketchup.SketchupApi.Sketchup;
 using GlmSharp;
 
 namespace Eltador.Sketchup.SketchupApi.Host;
@@ -123,10 +124,10 @@ public static class HostModelFile
     /// <summary>Writes the definition as a model file: its entities at the top level, with the definitions, materials and
     /// layers they use.</summary>
     public static void WriteDefinition(HostComponentDefinition definition, string path) =>
-        Write(definition.Entities, definition.Model, WriteAttributes(definition), path);
+        Write(definition.Entities, definition.Model, WriteAttributes(definition.AttributeDictionaries), path);
 
-    /// <summary>Writes the model's entities, with the definitions, materials and layers they use.</summary>
-    public static void WriteModel(HostModel model, string path) => Write(model.HostEntities, model, null, path);
+    /// <summary>Writes the model's entities, with the definitions, materials and layers they use, and the model's attributes.</summary>
+    public static void WriteModel(HostModel model, string path) => Write(model.HostEntities, model, WriteAttributes(model.AttributeDictionaries), path);
 
     private static void Write(HostEntities source, HostModel model, JsonObject? attributes, string path)
     {
@@ -219,7 +220,7 @@ public static class HostModelFile
                         // Nested definitions first: a definition is listed after the ones it uses.
                         var definitionNode = new JsonObject { ["name"] = instance.Definition.Name };
                         definitionNode["entities"] = WriteEntities(instance.Definition.Entities, definitions, materials, layers);
-                        if (WriteAttributes(instance.Definition) is { } definitionAttributes)
+                        if (WriteAttributes(instance.Definition.AttributeDictionaries) is { } definitionAttributes)
                             definitionNode["attributes"] = definitionAttributes;
                         definitions[instance.Definition] = definitionNode;
                     }
@@ -240,7 +241,7 @@ public static class HostModelFile
                 node["layer"] = element.Layer.Name;
             if (element.Hidden)
                 node["hidden"] = true;
-            if (WriteAttributes(element) is { } attributes)
+            if (WriteAttributes(element.AttributeDictionaries) is { } attributes)
                 node["attributes"] = attributes;
             list.Add(node);
         }
@@ -262,14 +263,14 @@ public static class HostModelFile
                 ["file"] = texture.FileName, ["width"] = texture.ImageWidth, ["height"] = texture.ImageHeight,
                 ["pixels"] = Convert.ToBase64String(texture.Rgba), ["sizeInches"] = new JsonArray(texture.Width, texture.Height)
             };
-        if (WriteAttributes(material) is { } attributes)
+        if (WriteAttributes(material.AttributeDictionaries) is { } attributes)
             node["attributes"] = attributes;
         return node;
     }
 
-    private static JsonObject? WriteAttributes(HostEntity entity)
+    private static JsonObject? WriteAttributes(IAttributeDictionaries? dictionaries)
     {
-        if (entity.AttributeDictionaries is not { } dictionaries)
+        if (dictionaries is null)
             return null;
         var node = new JsonObject();
         foreach (var dictionary in dictionaries)
