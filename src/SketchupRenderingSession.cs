@@ -902,6 +902,11 @@ public class SketchupRenderingSession : ICadRenderingSession,
             var materials = _materialParser.ParseAllMaterialsAndTextures(model,
                 tuple => exportProgress.ReportProgress(new ProgressInfo(tuple.Item1 * 50 / tuple.Item2 + 50,
                     Commands.Start_Progress_Materials_Name)), _cancellationToken);
+            foreach (var (id, material) in _geometryParser.ExternalDocumentMaterials)
+            {
+                materials[id] = material;
+            }
+
             var sectionPlane = GetVisibleSectionPlane(model);
             var world = new ExportedWorld { Geometry = geometry, Materials = new WorldGraphMaterials(materials) };
 

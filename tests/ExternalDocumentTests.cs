@@ -1,8 +1,11 @@
 using Eltador.Bootstrapping;
 using Eltador.Cad.CustomObjects;
+using Eltador.Cad.ExportedWorld;
 using Eltador.Sketchup.Plugin.Export;
 using Eltador.Sketchup.SketchupApi.Host;
 using Eltador.Sketchup.SketchupApi.Sketchup;
+using Eltador.WorldExport;
+using System.Text.Json;
 using GlmSharp;
 
 namespace Eltador.Sketchup.Plugin.Tests;
@@ -61,6 +64,35 @@ public class ExternalDocumentTests
         Assert.True(harness.Host.PumpUntil(() => proxy.Bounds.Item2.z == 80, TimeSpan.FromSeconds(10)));
         Assert.Equal(new dvec3(40, 30, 80), proxy.Bounds.Item2);
         Assert.Equal(12, proxy.Entities.OfType<HostEdge>().Count());
+    }
+
+    [Fact]
+    public void TheLinkedFilesFacesAndMaterialsReachTheRendererAlsoAfterAChange()
+    {
+        var harness = new PluginHarness();
+        string Face(int z, string material) => $$"""{ "type": "face", "material": "{{material}}", "points": [[0, 0, {{z}}], [40, 0, {{z}}], [40, 30, {{z}}]] }""";
+        var file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "box.json");
+        File.WriteAllText(file, $$"""{ "materials": [{ "name": "Green" }], "entities": [ {{Face(0, "Green")}}, {{Face(10, "Green")}}, {{Face(20, "Green")}} ] }""");
+        harness.Open($$"""
+            { "definitions": [ { "name": "Proxy", "entities": [], "attributes": { "Eltador.Proxy": { "FileName": {{JsonSerializer.Serialize(file)}} } } } ],
+              "entities": [ { "type": "instance", "definition": "Proxy" } ] }
+            """);
+        var world = harness.Container.Resolve<IModifiableWorldTree>();
+        var materials = harness.Container.Resolve<IModifiableMaterialsCollection>();
+        ExportedFace[] ProxyFaces() => world.RootInstance.Definition.SubInstances.Single(i => i.Id != ExportId.SpecialSkatterContainer).Definition.Faces;
+
+        harness.StartLiveSync();
+
+        Assert.Equal(3, ProxyFaces().Length);
+        Assert.All(ProxyFaces(), f => Assert.Contains(f.FrontMaterial!.Value, materials.CreateSnapshot().Materials.Keys));
+
+        File.WriteAllText(file, $$"""
+            { "materials": [{ "name": "Green" }, { "name": "Blue" }],
+              "entities": [ {{Face(0, "Green")}}, {{Face(10, "Green")}}, {{Face(20, "Green")}}, {{Face(30, "Blue")}} ] }
+            """);
+
+        Assert.True(harness.Host.PumpUntil(() => ProxyFaces().Length == 4, TimeSpan.FromSeconds(10)));
+        Assert.All(ProxyFaces(), f => Assert.Contains(f.FrontMaterial!.Value, materials.CreateSnapshot().Materials.Keys));
     }
 
     [Fact]

@@ -27,13 +27,23 @@ public class SketchupGeometryParser
     private readonly ISketchupExportIdGenerator _idGenerator;
     private readonly IEditTransformCache _editTransformCache;
     private readonly CustomObjectSerializer _customObjectSerializer;
+    private readonly ISketchupMaterialParser _materialParser;
+    private readonly ISketchupNativeModelLoader _nativeModelLoader;
 
-    public SketchupGeometryParser(ISketchupExportIdGenerator idGenerator, IEditTransformCache editTransformCache, CustomObjectSerializer customObjectSerializer)
+    public SketchupGeometryParser(ISketchupExportIdGenerator idGenerator, IEditTransformCache editTransformCache, CustomObjectSerializer customObjectSerializer,
+        ISketchupMaterialParser materialParser, ISketchupNativeModelLoader nativeModelLoader)
     {
         _idGenerator = idGenerator;
         _editTransformCache = editTransformCache;
         _customObjectSerializer = customObjectSerializer;
+        _materialParser = materialParser;
+        _nativeModelLoader = nativeModelLoader;
     }
+
+    /// <summary>
+    /// The materials of the linked files parsed since the last complete geometry, with the files' ids.
+    /// </summary>
+    public Dictionary<ExportId, WorldGraphMaterial> ExternalDocumentMaterials { get; } = new();
 
     /// <summary>
     /// The root instance of the whole model. Progress counts the model's top-level entities. Under the
@@ -42,6 +52,7 @@ public class SketchupGeometryParser
     /// </summary>
     public ExportedInstance ParseCompleteGeometry(IModel model, Action<Tuple<int, int>> progress, bool includeSkatteredProxies, CancellationToken cancellationToken)
     {
+        ExternalDocumentMaterials.Clear();
         var definitions = new Dictionary<ExportId, ExportedDefinition>();
         var faces = new List<ExportedFace>();
         var instances = new List<ExportedInstance>();
@@ -121,7 +132,8 @@ public class SketchupGeometryParser
 
     /// <summary>
     /// The exported definition, taken from <paramref name="definitions"/> when present (one definition
-    /// however many instances use it). A definition holding a light or a sound exports as that content.
+    /// however many instances use it). A definition holding a light or a sound exports as that content,
+    /// one linking a file as that file's geometry.
     /// </summary>
     public ExportedDefinition ParseDefinition(IComponentDefinition definition, IDictionary<ExportId, ExportedDefinition> definitions)
     {
@@ -131,7 +143,12 @@ public class SketchupGeometryParser
             return exported;
         }
 
-        if (_customObjectSerializer.Read(definition) is { } customObject and not ExternalDocument)
+        var customObject = _customObjectSerializer.Read(definition);
+        if (customObject is ExternalDocument document)
+        {
+            exported = ParseExternalDocument(id, definition, document);
+        }
+        else if (customObject is not null)
         {
             exported = new ExportedDefinition { Id = id, Name = definition.Name, Content = _customObjectSerializer.ToContent(customObject) };
         }
@@ -149,6 +166,33 @@ public class SketchupGeometryParser
 
         definitions[id] = exported;
         return exported;
+    }
+
+    /// <summary>
+    /// The linked file's faces and instances in the place of the proxy's box edges (whose bounds are the
+    /// file's, so its coordinates are the definition's), with ids of the file's own generator.
+    /// </summary>
+    private ExportedDefinition ParseExternalDocument(ExportId id, IComponentDefinition definition, ExternalDocument document)
+    {
+        using var model = _nativeModelLoader.LoadModel(document.Filepath);
+        var idGenerator = new ExternalDocumentExportIdGenerator(definition.Id);
+        var parser = new SketchupGeometryParser(idGenerator, _editTransformCache, _customObjectSerializer, _materialParser, _nativeModelLoader);
+        var definitions = new Dictionary<ExportId, ExportedDefinition>();
+        var faces = new List<ExportedFace>();
+        var instances = new List<ExportedInstance>();
+        foreach (var entity in model.Entities)
+        {
+            parser.ParseEntity(entity, model, definitions, faces, instances);
+        }
+
+        var materials = model.Materials.GetAllMaterials().ToDictionary(m => idGenerator.Export(m));
+        foreach (var (materialId, material) in _materialParser.ParseAllMaterialsFromExternalDocument(materials, idGenerator, CancellationToken.None)
+            .Concat(parser.ExternalDocumentMaterials))
+        {
+            ExternalDocumentMaterials[materialId] = material;
+        }
+
+        return new ExportedDefinition { Id = id, Name = definition.Name, Faces = faces.ToArray(), SubInstances = instances.ToArray() };
     }
 
     /// <summary>

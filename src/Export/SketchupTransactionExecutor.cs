@@ -93,10 +93,17 @@ public class SketchupTransactionExecutor
     }
 
     /// <summary>
-    /// Modified materials are parsed again, removed ones leave the collection.
+    /// Modified materials are parsed again, removed ones leave the collection; the materials of linked
+    /// files that the geometry took in are added.
     /// </summary>
     public void Execute(IModifiableMaterialsCollection materials, ChangedMaterials changes)
     {
+        foreach (var (id, material) in _geometryParser.ExternalDocumentMaterials)
+        {
+            materials.AddOrUpdate(id, material.Material);
+        }
+
+        _geometryParser.ExternalDocumentMaterials.Clear();
         foreach (var id in changes.RemovedMaterialIds)
         {
             materials.Remove(_idGenerator.Export(id));

@@ -8,8 +8,9 @@ public partial class ExternalDocumentFileObserver
 {
     /// <summary>
     /// Called on the watcher's thread when the linked file changed: on the host thread, the proxy
-    /// definition is rebuilt for the file's new bounds in one undo step; the rendering session sees
-    /// that change like any other.
+    /// definition is rebuilt for the file's new bounds in one undo step. SketchUp reports only the
+    /// proxy's edges, so the session rendering this model is told that the definition changed and
+    /// exports the file's new content.
     /// </summary>
     private void UpdateProxyComponent(IComponentDefinition proxyComponentDefinition, FileSystemEventArgs args)
     {
@@ -24,8 +25,14 @@ public partial class ExternalDocumentFileObserver
 
             var model = proxyComponentDefinition.Model;
             var document = new ExternalDocument { Filepath = args.FullPath };
-            model.RunOperation(SketchUp.Objects_ExternalDocument_EditUndoStep_Name,
-                () => _customObjectSerializer.RewriteExternalDocumentDefinition(proxyComponentDefinition, document));
+            model.RunOperation(SketchUp.Objects_ExternalDocument_EditUndoStep_Name, () =>
+            {
+                _customObjectSerializer.RewriteExternalDocumentDefinition(proxyComponentDefinition, document);
+                if (_currentRenderingStateProvider.CurrentState is { Session: { } session, RenderedDocument: SketchupDocument rendered } && rendered.Model.Equals(model))
+                {
+                    session.OnElementModified(model.Entities, proxyComponentDefinition);
+                }
+            });
 
             // Loading the file in the background can take the front from the model on macOS.
             if (OperatingSystem.IsMacOS() && !string.IsNullOrWhiteSpace(model.Path))
