@@ -757,6 +757,12 @@ public class SketchupRenderingSession : ICadRenderingSession,
 
     public void OnFrameChange(IPage toScene, double percentDone)
     {
+        // Scene changes can arrive before the first SwitchToModel sets _model.
+        if (_model is null)
+        {
+            return;
+        }
+
         // With transitions on and a non-zero transition time, the frame starts at 0 percent.
         // Without an animation SketchUp reports only the final frame, so start and finish both
         // fall on percentDone >= 1.
@@ -1204,7 +1210,8 @@ public class SketchupRenderingSession : ICadRenderingSession,
 
     private void UnregisterModelObservers()
     {
-        if (!_model.IsValid)
+        // No model is observed before the first SwitchToModel.
+        if (_model is null || !_model.IsValid)
         {
             return;
         }

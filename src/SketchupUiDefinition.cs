@@ -289,7 +289,7 @@ namespace Eltador.Sketchup.Plugin
 			uiCommand.LargeIconPath = Path.Combine(_specialPaths.ResourcesDirectory, originalIconName);
 			uiCommand.Executed += (sender, args) =>
 			{
-				command.ExecuteAction();
+				command.ExecuteAction().ContinueWith(task => _logger.LogException(task.Exception!), TaskContinuationOptions.OnlyOnFaulted);
 			};
 			// The checked state is queried on every availability check, so toggles always show the
 			// current state.

@@ -103,6 +103,22 @@ public class CustomObjectsTests
         Assert.InRange(length, 1.45, 1.55);
         model.Undo();
         Assert.Equal(1, ((RectangularLight)serializer.Read(instance.Definition)!).Length, 9);
+
+        // Below 60 in of length the rotation handle sits 15 in out along the local Y axis; dragging it
+        // about the local Z axis turns the light and leaves its length. Seen from 100 in behind the light.
+        var center = instance.Transformation.Column3.xyz;
+        model.HostView.SetCamera(center + center.Normalized * 100, center, dvec3.UnitZ);
+        var rotationHandle = (instance.Transformation * new dvec4(0, 15, 0, 1)).xyz;
+        var side = (instance.Transformation * new dvec4(15, 0, 0, 0)).xyz;
+        (x, y) = Screen(model, rotationHandle);
+        (x2, y2) = Screen(model, rotationHandle + side);
+        harness.Host.LeftButtonDown(x, y);
+        harness.Host.MouseMove(x2, y2);
+        harness.Host.LeftButtonUp(x2, y2);
+        harness.Settle();
+
+        Assert.Equal(1, ((RectangularLight)serializer.Read(instance.Definition)!).Length, 9);
+        Assert.InRange(dvec3.Dot((instance.Transformation * new dvec4(0, 1, 0, 0)).xyz.Normalized, axis.Normalized), -0.95, 0.95);
     }
 
     [Fact]

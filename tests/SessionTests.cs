@@ -1,7 +1,9 @@
 using Eltador.Bootstrapping;
 using Eltador.Cad.ExportedWorld;
 using Eltador.Cad.Materials;
+using Eltador.Cad.Remote;
 using Eltador.Cad.RenderingSync;
+using Eltador.Threading;
 using Eltador.WorldExport;
 using GlmSharp;
 
@@ -133,6 +135,21 @@ public class SessionTests
             model.HostView.SetViewportSize(800, 600);
             harness.Settle();
         }));
+    }
+
+    [Fact]
+    public void ASessionBeforeItsFirstExportIgnoresSceneChangesAndCloses()
+    {
+        var harness = new PluginHarness();
+        var model = harness.Open(Scenes);
+        var liveViewport = new SynchronizedLiveViewport(new PrintingLiveViewport(), harness.Container.Resolve<ISynchronizedEventQueue>());
+        var session = harness.Container.Resolve<SketchupRenderingSessionFactory>().CreateRenderingSession(liveViewport, CancellationToken.None);
+
+        model.HostPages.Select(model.HostPages["Top"]!);
+        harness.Settle();
+        session.Close();
+
+        Assert.False(State(harness).IsRunning);
     }
 
     [Fact]

@@ -61,7 +61,7 @@ public class RectangularLightStrategy(CustomObjectSerializer customObjectSeriali
 		// quarter of the length away, e.g. 80 in gives 20 in.
 		static double GetRotationHandleDistance(double length)
 		{
-			if (length < 15.0) return 15.0;
+			if (length < 60.0) return 15.0;
 			else return length / 4.0;
 		}
 
