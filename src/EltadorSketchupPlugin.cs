@@ -77,10 +77,10 @@ namespace Eltador.Sketchup.Plugin
                     using var logger = new BootErrorsLogger(Constants.Sketchup.BootErrorLogSuffix);
                     logger.LogException(ex, "Error starting " + Constants.Sketchup.BrandName + " plugin", LogLevel.Critical);
                 }
-                catch (Exception logger)
+                catch (Exception loggingException)
                 {
                     Console.WriteLine(ex);
-                    Console.WriteLine(logger);
+                    Console.WriteLine(loggingException);
                 }
 
                 throw;

@@ -334,13 +334,13 @@ public class SketchupCustomObjects : ICadCustomObjects, IModelObserver, ISelecti
 				_currentEditTool.Initialize(instance, customObjectData);
 				model.SelectTool(_currentEditTool);
 
-				var eventArgs2 = new SelectedObjectChangedEventArgs
+				var eventArgs = new SelectedObjectChangedEventArgs
 				{
 					CustomObjectData = customObjectData,
 					CanActivateEditTool = false
 				};
 
-				_eventQueue.Invoke(SelectedObjectChanged, this, eventArgs2);
+				_eventQueue.Invoke(SelectedObjectChanged, this, eventArgs);
 			}
 		}
 	}
@@ -640,14 +640,14 @@ public class SketchupCustomObjects : ICadCustomObjects, IModelObserver, ISelecti
 			var customObjectData = _customObjectSerializer.Read(_editedInstance.Definition);
 			// The state of the tool may be restored by undoing changes while it's disabled
 			// or inactive, e.g. because the custom object dialog is open.
-			var eventArgs2 =
+			var eventArgs =
 				new SelectedObjectChangedEventArgs
 				{
 					CustomObjectData = customObjectData,
 					CanActivateEditTool = _currentEditTool == null && HasEditTool(customObjectData)
 				};
 
-			_eventQueue.Invoke(SelectedObjectChanged, this, eventArgs2);
+			_eventQueue.Invoke(SelectedObjectChanged, this, eventArgs);
 		}
 	}
 

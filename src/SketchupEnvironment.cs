@@ -15,11 +15,11 @@ public sealed class SketchupEnvironment : CadEnvironment
     private readonly nint _hostWindowHandle;
     private readonly IRubyApi _rubyApi;
 
+    public override HostCad HostCad => HostCad.SketchUp;
+    public override string HostBrandName => Constants.Sketchup.BrandName;
     /// <summary>
     /// Set once from the host at construction; it is not re-read later.
     /// </summary>
-    public override HostCad HostCad => HostCad.SketchUp;
-    public override string HostBrandName => Constants.Sketchup.BrandName;
     public override string HostVersion { get; }
 
     public SketchupEnvironment(

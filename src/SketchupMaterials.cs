@@ -194,16 +194,15 @@ namespace Eltador.Sketchup.Plugin
             return;
          }
 
-         // The pattern variable holds the material itself, despite its name.
-         if (material is SketchupMaterial sketchupDocument == false)
+         if (material is SketchupMaterial sketchupMaterial == false)
          {
             throw new ArgumentException(@"Only SketchupMaterials can be selected", nameof(material));
          }
 
          await _dispatcher.InvokeAsync(() =>
          {
-            sketchupDocument.VerifyAccess();
-            SelectMaterialWithSuppressedSelectionEvent(sketchupDocument.Material.Model, sketchupDocument.Material);
+            sketchupMaterial.VerifyAccess();
+            SelectMaterialWithSuppressedSelectionEvent(sketchupMaterial.Material.Model, sketchupMaterial.Material);
          });
       }
 
@@ -300,7 +299,7 @@ namespace Eltador.Sketchup.Plugin
       public void OnMaterialChange(IMaterial material)
       {
          // A material without a model is looked up in the active document's cache.
-         ICadDocument document = material.Model != null ? document = _documents.GetDocument(material.Model) : _documents.ActiveDocument;
+         ICadDocument document = material.Model != null ? _documents.GetDocument(material.Model) : _documents.ActiveDocument;
 
          if (_allMaterials[document].TryGetValue(material, out SketchupMaterial cadMaterial) == false)
          {

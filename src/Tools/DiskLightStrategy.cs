@@ -63,11 +63,11 @@ namespace Eltador.Sketchup.Plugin.Tools
 
             // Only the length of this vector is used, as the height of the frustum. The direction
             // comes from the model transformation.
-            var localEulerAngles = Model.Target.Value - Model.Center.Value;
+            var direction = Model.Target.Value - Model.Center.Value;
             var transformation = Model.GetCurrentTransformation();
             // The frustum uses the unclamped radius, unlike the proxy. It has to match the
             // triangles that DrawTool draws.
-            var triangles = ToolUtils.CreateConicalFrustumTriangles(localEulerAngles.Length, LengthUnitConverter.MeterToInch(Data.LightSourceRadius));
+            var triangles = ToolUtils.CreateConicalFrustumTriangles(direction.Length, LengthUnitConverter.MeterToInch(Data.LightSourceRadius));
             return BoundingBox.Create(transformation, triangles);
         }
 

@@ -36,8 +36,8 @@ public class RotatedToolModel : ToolBaseModel
 			var yawed = dmat4.Identity;
 			if (!YawAngle.Equals(0))
 			{
-				var rollAxis = (_oldTransformation * dvec4.UnitZ).xyz;
-				yawed = dmat4.Rotate(YawAngle, rollAxis);
+				var yawAxis = (_oldTransformation * dvec4.UnitZ).xyz;
+				yawed = dmat4.Rotate(YawAngle, yawAxis);
 			}
 
 			// Moves the old transformation back to the origin, applies yaw then roll, and places

@@ -63,10 +63,10 @@ public class SoundStrategy(CustomObjectSerializer customObjectSerializer) : ICus
 
 	public BoundingBox GetProxyExtents()
 	{
-		double width = GetSize();
+		double size = GetSize();
 		// Matches the speaker contour: x spans ±2·size and z spans ±3·size; y is kept wide too
 		// because the drawing is rotated about Z.
-		var r = new dvec3(2 * width, 2 * width, 3 * width);
+		var r = new dvec3(2 * size, 2 * size, 3 * size);
 		return new BoundingBox
 		{
 			Minimum = -r,

@@ -25,34 +25,34 @@ public class TargetedToolModel : ToolBaseModel
 
 			if (Target.HasValue)
 			{
-				var lookOffset = Target.Value;
+				var target = Target.Value;
 
 				// For a new placement with no stored transformation, orientation is built directly
 				// from the aim direction.
 				if (!_oldTransformation.HasValue)
-					return Calculator.ArbitraryTransformationFromCenterUp(position, lookOffset - position);
+					return Calculator.ArbitraryTransformationFromCenterUp(position, target - position);
 
 				var oldTransformation = _oldTransformation.Value;
 
 				var oldUp = (oldTransformation * dvec4.UnitZ).xyz;
-				// Column 3 is the translation, the old position, not an X axis.
-				var oldX = oldTransformation.Column3.xyz;
+				// Column 3 is the translation, the old position.
+				var oldPosition = oldTransformation.Column3.xyz;
 
-				var newUp = lookOffset - position;
+				var newUp = target - position;
 				var rotateAxis = dvec3.Cross(oldUp, newUp);
 				var rotationAngle = ToolUtils.GetAngleBetween(oldUp, newUp);
 				// Below this angle the cross product is near zero and unusable as an axis, so no
 				// rotation is applied.
 				var fromDirectionToDirection = rotationAngle > 0.00001 ? dmat4.Rotate(rotationAngle, rotateAxis) : dmat4.Identity;
-				var p = dmat4.Identity;
+				var twist = dmat4.Identity;
 				if (!CenterTargetRotationAngle.Equals(0))
 				{
-					p = dmat4.Rotate(CenterTargetRotationAngle, newUp);
+					twist = dmat4.Rotate(CenterTargetRotationAngle, newUp);
 				}
 
 				// Moves the old transformation to the origin, aligns its Z with the new aim,
 				// twists about it, then places it at Center.
-				return dmat4.Translate(position) * p * fromDirectionToDirection * dmat4.Translate(-oldX) * oldTransformation;
+				return dmat4.Translate(position) * twist * fromDirectionToDirection * dmat4.Translate(-oldPosition) * oldTransformation;
 			}
 
 			// Without a target the light points straight down.
