@@ -27,7 +27,6 @@ public class RubyApi : IRubyApi
         (HostApplication, "extensions") => Handle(s_extensions),
         (var o, "[]") when o == s_extensions => HostApplication.Current.GetExtension(Argument(args, 0)) is { } extension ? Handle(extension) : Nil,
         (HostExtension extension, "version=") => SetVersion(extension, Argument(args, 0)),
-        (HostExtension extension, "version") => Handle(extension.Version),
         (var o, _) => throw new InvalidOperationException($"NoMethodError: undefined method '{method}' for {(o == null ? "nil" : o.GetType().Name)}")
     };
 

@@ -42,10 +42,6 @@ public class HostCamera : ICamera
 
     public HostCamera Copy() => new(Eye, Target, Up, Perspective, FieldOfView, Height);
 
-    public override string ToString() =>
-        $"eye ({Eye.x:0.##}, {Eye.y:0.##}, {Eye.z:0.##}) target ({Target.x:0.##}, {Target.y:0.##}, {Target.z:0.##}) " +
-        (Perspective ? $"fov {FieldOfView:0.##}" : $"parallel height {Height:0.##}");
-
     private void Update(Action set)
     {
         set();

@@ -33,19 +33,19 @@ public class HostEntities : IEntities
     public void RemoveObserver(IEntitiesObserver observer) => _observers.Remove(observer);
 
     /// <summary>Host side (undoable): adds a face with the outer loop (inches).</summary>
-    public HostFace AddFace(dvec3[] vertices, HostMaterial? material = null) =>
-        Add(new HostFace(Model, vertices), material);
+    public HostFace AddFace(dvec3[] vertices) =>
+        Add(new HostFace(Model, vertices));
 
     public HostEdge AddEdge(dvec3 start, dvec3 end) => Add(new HostEdge(Model, start, end));
 
     /// <summary>Host side (undoable): places an instance of the definition.</summary>
-    public HostComponentInstance AddInstance(HostComponentDefinition definition, dmat4 transformation, HostMaterial? material = null) =>
-        Add(new HostComponentInstance(Model, definition, transformation), material);
+    public HostComponentInstance AddInstance(HostComponentDefinition definition, dmat4 transformation) =>
+        Add(new HostComponentInstance(Model, definition, transformation));
 
     /// <summary>Adds the element as one undoable change.</summary>
-    public T Add<T>(T element, HostMaterial? material = null) where T : HostDrawingElement
+    public T Add<T>(T element) where T : HostDrawingElement
     {
-        element.Load(false, material, null);
+        element.Load(false, null, null);
         Model.Change(() => Attach(element), () => Detach(element));
         return element;
     }

@@ -73,13 +73,13 @@ public class HostFace : HostDrawingElement, IFace
         var a = Vertices[loop[(i + loop.Count - 1) % loop.Count]];
         var b = Vertices[loop[i]];
         var c = Vertices[loop[(i + 1) % loop.Count]];
-        if (Dot(dvec3.Cross(b - a, c - b), normal) <= 1e-12)
+        if (dvec3.Dot(dvec3.Cross(b - a, c - b), normal) <= 1e-12)
             return false;
         return loop.Select(j => Vertices[j]).All(p => Equals(p, a) || Equals(p, b) || Equals(p, c) || !Inside(p, a, b, c, normal));
     }
 
     private static bool Inside(dvec3 p, dvec3 a, dvec3 b, dvec3 c, dvec3 normal) =>
-        Dot(dvec3.Cross(b - a, p - a), normal) >= 0 && Dot(dvec3.Cross(c - b, p - b), normal) >= 0 && Dot(dvec3.Cross(a - c, p - c), normal) >= 0;
+        dvec3.Dot(dvec3.Cross(b - a, p - a), normal) >= 0 && dvec3.Dot(dvec3.Cross(c - b, p - b), normal) >= 0 && dvec3.Dot(dvec3.Cross(a - c, p - c), normal) >= 0;
 
     /// <summary>Texture coordinates projected on the face's plane (u horizontal), in repeats of the material's texture.</summary>
     private dvec2[] Project(dvec3 normal, HostMaterial? material)
@@ -88,8 +88,6 @@ public class HostFace : HostDrawingElement, IFace
         u /= u.Length;
         var v = dvec3.Cross(normal, u);
         var (width, height) = material?.Texture is { } texture ? (texture.Width, texture.Height) : (1.0, 1.0);
-        return Vertices.Select(p => new dvec2(Dot(p, u) / width, Dot(p, v) / height)).ToArray();
+        return Vertices.Select(p => new dvec2(dvec3.Dot(p, u) / width, dvec3.Dot(p, v) / height)).ToArray();
     }
-
-    private static double Dot(dvec3 a, dvec3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 }

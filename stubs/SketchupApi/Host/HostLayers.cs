@@ -5,13 +5,11 @@ namespace Eltador.Sketchup.SketchupApi.Host;
 
 public class HostLayers : ILayers
 {
-    private readonly HostModel _model;
     private readonly List<HostLayer> _layers = new();
     private readonly HostObservers<ILayersObserver> _observers = new();
 
     public HostLayers(HostModel model)
     {
-        _model = model;
         Layer0 = new HostLayer(model, "Layer0");
         _layers.Add(Layer0);
     }

@@ -22,6 +22,6 @@ public class HostSectionPlane : HostDrawingElement, ISectionPlane
 
     public override Tuple<dvec3, dvec3> Bounds => BoxOf([Point]);
 
-    /// <summary>Host side (undoable): activates or deactivates the plane; activating deactivates the others of its collection.</summary>
+    /// <summary>Sets the flag without undo or callbacks (model file loading).</summary>
     internal void LoadActive(bool active) => IsActive = active;
 }

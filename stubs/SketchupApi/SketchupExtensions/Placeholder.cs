@@ -2,6 +2,6 @@
 // type does not exist for the compiler, so this empty marker lets the plugin's using resolve.
 namespace Eltador.Sketchup.SketchupExtensions;
 
-internal static class NamespaceMarker
+internal static class Placeholder
 {
 }
